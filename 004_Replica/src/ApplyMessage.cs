@@ -1,0 +1,11 @@
+namespace Replica
+{
+	class ApplyMessage
+	{
+		public string Tag;
+		public ApplyMessage(string pTag)
+		{
+			Tag = pTag;
+		}
+	}
+}

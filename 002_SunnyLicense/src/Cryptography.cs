@@ -159,7 +159,8 @@ namespace Sunny.License
             }
 
             Digest=new byte[0];
-            Digest=digest.TransformFinalBlock(Digest,0,0);
+            digest.TransformFinalBlock(Digest,0,0);
+            Digest=digest.Hash;
 
             rsaParam = new RSAParameters();
             rsaParam.Exponent = (byte[])rsaencpriv.Exponent.Clone();

@@ -62,6 +62,7 @@ namespace Sunny
         public void Start()
         {
             Next = GetNextTask();
+            if (Next == null) return;
 
             _timer.Change((long)(Next.NextTime - DateTime.Now).TotalMilliseconds, -1L);
         }
@@ -101,12 +102,16 @@ namespace Sunny
         {
             lock (_lockObject)
             {
-                Next.InvokeAction();
-                Next.LastTime = DateTime.Now;
+                if (Next == null) return;
+                // RunOnceShedullerTask.InvokeAction removes itself and so replaces Next
+                IShedullerTask current = Next;
+                current.InvokeAction();
+                current.LastTime = DateTime.Now;
 
-                string label = Next.Label;
+                string label = current.Label;
 
                 Next = GetNextTask();
+                if (Next == null) return;
                 TimeSpan tr = Next.NextTime - DateTime.Now;
                 _log.Info(label + " -> " + Next.Label + " " + DateTime.Now.TimeOfDay + " " + Next.LastTime.TimeOfDay + " " + Next.NextTime.TimeOfDay + " " + tr);
                 _timer.Change(tr, tr);

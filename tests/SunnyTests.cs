@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using Sunny;
+using Sunny.MQ;
+using Sunny.TinyRPC;
+using Xunit;
+
+public class SunnyTests
+{
+	[Fact]
+	public void MessageQueueGetTakesPeekSharesAndFiltersHold()
+	{
+		MessageQueue.Instance.Send("before");
+		MQToken worker1 = MessageQueue.Instance.CreateToken("w1"), worker2 = MessageQueue.Instance.CreateToken("w2");
+		MQToken reader1 = MessageQueue.Instance.CreateToken("r1"), reader2 = MessageQueue.Instance.CreateToken("r2");
+		foreach (MQToken t in new[] { worker1, worker2, reader1, reader2 }) t.Filter.Add(typeof(string), null);
+		try
+		{
+			MessageQueue.Instance.Send(1);
+			MessageQueue.Instance.Send("first");
+			Assert.Equal("first", MessageQueue.Instance.Get(worker1));
+			MessageQueue.Instance.Send("second");
+			// the first message went to one worker only, and nothing sent before a token reaches it
+			Assert.Equal("second", MessageQueue.Instance.Get(worker2));
+			MessageQueue.Instance.Send("shared");
+			Assert.Equal("shared", MessageQueue.Instance.Peek(reader1));
+			Assert.Equal("shared", MessageQueue.Instance.Peek(reader2));
+		}
+		finally
+		{
+			foreach (MQToken t in new[] { worker1, worker2, reader1, reader2 }) MessageQueue.Instance.ReleaseToken(t);
+		}
+	}
+
+	[Fact]
+	public void MessageQueueGetWaitsForTheMessage()
+	{
+		MQToken token = MessageQueue.Instance.CreateToken("waiting");
+		token.Filter.Add(typeof(string), null);
+		object got = null;
+		Thread reader = new Thread(() => got = MessageQueue.Instance.Get(token));
+		reader.Start();
+		Thread.Sleep(200);
+		MessageQueue.Instance.Send("late");
+		Assert.True(reader.Join(5000));
+		Assert.Equal("late", got);
+		MessageQueue.Instance.ReleaseToken(token);
+	}
+
+	[Fact]
+	public void ShedullerRunsOnceTaskOnceAndPeriodicTaskAgain()
+	{
+		int once = 0, periodic = 0;
+		RunOnceShedullerTask single = new RunOnceShedullerTask();
+		single.Label = "once";
+		single.NextTime = DateTime.Now.AddMilliseconds(300);
+		single.Action = () => once++;
+		PeriodicShedullerTask repeated = new PeriodicShedullerTask();
+		repeated.Label = "periodic";
+		repeated.Interval = TimeSpan.FromMilliseconds(400);
+		repeated.Action = () => periodic++;
+		Sheduller.Instance.Add(single);
+		Sheduller.Instance.Add(repeated);
+		try
+		{
+			Assert.True(TestEnv.WaitFor(() => periodic >= 3, 10));
+			Assert.Equal(1, once);
+		}
+		finally
+		{
+			Sheduller.Instance.Remove(repeated);
+		}
+	}
+
+	[Fact]
+	public void PeriodicTaskNextTimeKeepsToItsWindow()
+	{
+		PeriodicShedullerTask task = new PeriodicShedullerTask();
+		task.LastTime = DateTime.Now.AddMinutes(-25);
+		Assert.Equal(task.LastTime.AddMinutes(30), task.NextTime);
+
+		// a slot past the window end moves to tomorrow's start
+		task.ToTime = TimeSpan.Zero;
+		Assert.Equal(DateTime.Today.AddDays(1), task.NextTime);
+
+		// a slot before the window start moves to today's start
+		task.FromTime = task.ToTime = TimeSpan.FromDays(1) - TimeSpan.FromTicks(1);
+		Assert.Equal(DateTime.Today + task.FromTime, task.NextTime);
+	}
+
+	[Fact]
+	public void LocalizationReadsTerminsAndMacrosFromLocalXml()
+	{
+		string file = Path.Combine(TestEnv.NewFolder("local"), "Local.xml");
+		File.WriteAllText(file, "<Localization><Culture>en</Culture>"
+			+ "<Storage Termin=\"Hello\"><Entries Culture=\"en\" Value=\"Hello, {Name}!\" /><Entries Culture=\"ru\" Value=\"Привет, {Name}!\" /></Storage>"
+			+ "</Localization>");
+		Localization.Load(file);
+		try
+		{
+			Assert.Equal("Hello, {Name}!", Localization.Instance["Hello"]);
+			Assert.Equal("Missing", Localization.Instance["Missing"]);
+			Assert.Equal("Hello, Anna!", Localization.Instance.MacroLocalize("Hello", new Dictionary<string, string> { { "Name", "Anna" } }));
+			Localization.Instance.Culture = "ru";
+			Assert.Equal("Привет, {Name}!", Localization.Instance["Hello"]);
+		}
+		finally
+		{
+			Localization.Reload();
+		}
+	}
+
+	[Fact]
+	public void FileRollerMovesEachRevisionUp()
+	{
+		string folder = TestEnv.NewFolder("roll");
+		FileRoller roller = new FileRoller(folder, "tag", 2);
+		File.WriteAllText(roller.FullName, "zero");
+		File.WriteAllText(Path.Combine(folder, "tag.1"), "one");
+		File.WriteAllText(Path.Combine(folder, "tag.2"), "two");
+		roller.Roll();
+		Assert.False(File.Exists(roller.FullName));
+		Assert.Equal("zero", File.ReadAllText(Path.Combine(folder, "tag.1")));
+		Assert.Equal("one", File.ReadAllText(Path.Combine(folder, "tag.2")));
+		Assert.False(File.Exists(Path.Combine(folder, "tag.3")));
+	}
+
+	[Fact]
+	public void FileContainerCarriesFilesAndFolders()
+	{
+		string folder = TestEnv.NewFolder("container");
+		string file = Path.Combine(folder, "a.txt");
+		File.WriteAllText(file, "content of a");
+		MemoryStream container = new MemoryStream();
+		FileContainerWriter writer = new FileContainerWriter(container);
+		writer.Add(new FileInstanceInfo(folder), folder);
+		writer.Add(new FileInstanceInfo(file), file);
+		container.Position = 0;
+
+		FileContainerReader reader = new FileContainerReader(container);
+		Assert.True(reader.ReadInfo().IsDirectory);
+		FileInstanceInfo info = reader.ReadInfo();
+		Assert.Equal("a.txt", info.Name);
+		MemoryStream body = new MemoryStream();
+		reader.ReadBody(body);
+		Assert.Equal("content of a", System.Text.Encoding.UTF8.GetString(body.ToArray()));
+	}
+
+	public class EchoSite
+	{
+		public string Echo(string pText) { return pText == null ? null : "echo " + pText; }
+	}
+
+	class EchoClient : TrpcClient
+	{
+		public string Echo(string pText) { return (string)Invoke(new MethodCallDescriptor("Echo", new object[] { pText }, typeof(string))); }
+	}
+
+	[Fact]
+	public void TinyRpcCallsARegisteredSite()
+	{
+		TrpcChannel.RpcServer.RegisterAsSingleton("Echo", typeof(EchoSite));
+		EchoClient client = new EchoClient();
+		client.Connect(new ConnectionInfo("127.0.0.1", TestEnv.ControlPort), "Echo");
+		Assert.Equal("echo hi", client.Echo("hi"));
+		Assert.Null(client.Echo(null));
+	}
+}

@@ -141,9 +141,11 @@ namespace Sunny
         /// </summary>
         public static void Save()
         {
+            // Instance is read before the file is truncated: a never loaded instance is loaded from it
+            T instance = Instance;
             FileStream stream = new FileStream(FileName, FileMode.Create);
             XmlSerializer xs = new XmlSerializer(typeof(T), TypeList);
-            xs.Serialize(stream, _instance);
+            xs.Serialize(stream, instance);
             stream.Close();
         }
         /// <summary>

@@ -61,7 +61,9 @@ namespace Replica
 
 				while ((CommandStream.CanRead) && (SpaceChars.IndexOf(c) != -1))
 					c = (char) CommandStream.ReadByte();
-				if (c == '\r') // Если встретили перевод строки
+				if (c == '\uffff') // ReadByte вернул -1: соединение закрыто
+					_CurToken = Token.QUIT;
+				else if (c == '\r') // Если встретили перевод строки
 				{
 					_CurLex = c.ToString();
 					c = (char)CommandStream.ReadByte(); // Ждем код символа 10
@@ -70,7 +72,7 @@ namespace Replica
 				}
 				else
 				{
-					while ((CommandStream.CanRead) && (SpaceChars.IndexOf(c) == -1) && (c != '\r'))
+					while ((CommandStream.CanRead) && (SpaceChars.IndexOf(c) == -1) && (c != '\r') && (c != '\uffff'))
 					{
 						_CurLex += c;
 						c = (char) CommandStream.ReadByte();

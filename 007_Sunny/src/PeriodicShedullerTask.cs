@@ -15,7 +15,7 @@ namespace Sunny
         protected DateTime _LastTime;
         protected DateTime _NextTime;
         private string _Label;
-        [XmlIgnore]
+        [XmlIgnore, NonSerialized]
         public CallBackAcion Action;
 
         // Methods

@@ -7,7 +7,7 @@ dotnet build WinSync.slnx -nologo -v q || exit 1
 packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
 runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 cd out
-MONO_IOMAP=all xvfb-run -a mono "$runner" Tests.dll -noshadow 2>&1 | tee ../test-output.txt
+MONO_IOMAP=all xvfb-run -a mono --debug "$runner" Tests.dll -noshadow 2>&1 | tee ../test-output.txt
 status=$?
 summary=$(grep -oE 'Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+' ../test-output.txt | tail -1)
 total=$(echo "$summary" | sed -E 's/Total: ([0-9]+).*/\1/')

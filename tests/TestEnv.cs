@@ -8,23 +8,41 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One working folder for the whole run: the programs keep Settings, Localization and the
-/// configuration in process-wide singletons.
+/// One working folder and one SyncService on loopback ports for the whole run: the programs keep
+/// Settings, Localization and the configuration in process-wide singletons.
 /// </summary>
 static class TestEnv
 {
 	public static readonly string Folder;
-	public static readonly int ControlPort;
+	public static readonly int ControlPort, ListenerPort;
+
+	public static Replica.MCClient Console()
+	{
+		Replica.MCClient client = new Replica.MCClient();
+		client.Connect(new Sunny.TinyRPC.ConnectionInfo("127.0.0.1", ControlPort), "ControlConsole");
+		return client;
+	}
 
 	static TestEnv()
 	{
 		Folder = Path.Combine(Path.GetTempPath(), "winsync-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Folder);
+		log4net.Appender.FileAppender debugLog = new log4net.Appender.FileAppender();
+		debugLog.File = Path.Combine(Folder, "test.log");
+		debugLog.Layout = new log4net.Layout.PatternLayout("%date [%thread] %-5level %logger - %message%newline");
+		debugLog.ActivateOptions();
+		log4net.Config.BasicConfigurator.Configure(debugLog);
 		Settings settings = new Settings();
 		settings.WorkingFolder = Folder;
 		Settings.SetInstance(settings);
-		ControlPort = FreePort();
-		Sunny.TinyRPC.TrpcChannel.Listen(ControlPort);
+		File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Local.xml"), Path.Combine(Folder, "Local.xml"));
+		Replica.Configuration.CreateDefault();
+		Replica.Configuration.Instance.ListenerPort = ListenerPort = FreePort();
+		Replica.Configuration.Instance.ControlPort = ControlPort = FreePort();
+		Replica.Configuration.Instance.ThreadPoolAmount = 1;
+		Replica.Configuration.Save();
+		// behind the licence check: the service's own start, as WinSyncServiceClass does it
+		new Replica.SyncService();
 		WaitFor(() => { try { new System.Net.Sockets.TcpClient("127.0.0.1", ControlPort).Close(); return true; } catch { return false; } });
 	}
 

@@ -33,6 +33,7 @@ namespace Replica
 			Configuration.Save();
 			Localization.Save();
 			Configuration.Reload();
+			Configuration.Instance.Shedule();
 		}
 
 

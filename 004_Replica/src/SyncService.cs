@@ -47,6 +47,8 @@ namespace Replica
 				TrpcChannel.RpcServer.RegisterAsMultiply("RemoteLogGetter", typeof(MCLogGetterServer));
 				TrpcChannel.RpcServer.RegisterAsSingleton("ControlConsole",typeof(MCServer));
 				TrpcChannel.Listen(Configuration.Instance.ControlPort);
+
+				Configuration.Instance.Shedule();
 			}
 			catch(Exception E)
 			{

@@ -60,13 +60,10 @@ namespace SConfig
                 if (check.Checked == 0)
                 {
                     remindForm.Message = "Trial period has been expired!";
-                    // Only Cancel ends the program here; any other result on the expired notice
-                    // still falls through to the main window.
-                    if (remindForm.ShowDialog() == DialogResult.Cancel)
-                    {
-                        Thread.Sleep(5000);
-                        return;
-                    }
+                    // The expired notice ends the program, whatever the dialog returns.
+                    remindForm.ShowDialog();
+                    Thread.Sleep(5000);
+                    return;
                 }
                 else
                     if (check.Checked < 5)

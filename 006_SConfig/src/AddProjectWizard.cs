@@ -160,6 +160,7 @@ namespace SConfig
                 // which copy these tags.
                 _Project.Tag += "_replica";
                 tOriginal.Path = ControlSourcePath.Text;
+                _Project.Path = ControlDestPath.Text;
                 _Project.ExcludablePaths.CopyTo(tOriginal.ExcludablePaths);
                 tOriginal.OriginalAddress.Tag = _Project.Tag;
                 // Both sides point at this machine's own listener port, so the service syncs the

@@ -81,7 +81,7 @@ public class ReplicaTests
 		Write(src, "sub/deep/c.txt", "c");
 		Directory.CreateDirectory(Path.Combine(src, "empty"));
 		Write(src, "skip/x.txt", "not copied");
-		Write(dst, "a.txt", "old a");
+		Write(dst, "a.txt", "older a");
 		Write(dst, "old.txt", "deleted");
 		Write(dst, "olddir/inner/y.txt", "deleted");
 		Write(dst, "skip/local.txt", "kept");

@@ -161,9 +161,11 @@ public class SunnyTests
 	[Fact]
 	public void TinyRpcCallsARegisteredSite()
 	{
+		int port = TestEnv.FreePort();
 		TrpcChannel.RpcServer.RegisterAsSingleton("Echo", typeof(EchoSite));
+		TrpcChannel.Listen(port);
 		EchoClient client = new EchoClient();
-		client.Connect(new ConnectionInfo("127.0.0.1", TestEnv.ControlPort), "Echo");
+		Assert.True(TestEnv.WaitFor(() => { try { client.Connect(new ConnectionInfo("127.0.0.1", port), "Echo"); return true; } catch { return false; } }));
 		Assert.Equal("echo hi", client.Echo("hi"));
 		Assert.Null(client.Echo(null));
 	}

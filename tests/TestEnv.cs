@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -8,8 +9,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One working folder and one SyncService on loopback ports for the whole run: the programs keep
-/// Settings, Localization and the configuration in process-wide singletons.
+/// One working folder and one SyncService on loopback ports for the whole run; the tests play the
+/// tool's part. The programs keep Settings, Localization and the configuration in singletons.
 /// </summary>
 static class TestEnv
 {
@@ -27,23 +28,20 @@ static class TestEnv
 	{
 		Folder = Path.Combine(Path.GetTempPath(), "winsync-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Folder);
-		log4net.Appender.FileAppender debugLog = new log4net.Appender.FileAppender();
-		debugLog.File = Path.Combine(Folder, "test.log");
-		debugLog.Layout = new log4net.Layout.PatternLayout("%date [%thread] %-5level %logger - %message%newline");
-		debugLog.ActivateOptions();
-		log4net.Config.BasicConfigurator.Configure(debugLog);
-		Settings settings = new Settings();
-		settings.WorkingFolder = Folder;
-		Settings.SetInstance(settings);
+		ServiceHost.UseFolder(Folder, "test.log");
 		File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Local.xml"), Path.Combine(Folder, "Local.xml"));
 		Replica.Configuration.CreateDefault();
 		Replica.Configuration.Instance.ListenerPort = ListenerPort = FreePort();
 		Replica.Configuration.Instance.ControlPort = ControlPort = FreePort();
 		Replica.Configuration.Instance.ThreadPoolAmount = 1;
 		Replica.Configuration.Save();
-		// behind the licence check: the service's own start, as WinSyncServiceClass does it
-		new Replica.SyncService();
-		WaitFor(() => { try { new System.Net.Sockets.TcpClient("127.0.0.1", ControlPort).Close(); return true; } catch { return false; } });
+		// the service runs in a process of its own, ServiceHost, which ends with the test run
+		ProcessStartInfo start = new ProcessStartInfo("mono", "--debug \"" + typeof(TestEnv).Assembly.Location + "\" \"" + Folder + "\"");
+		start.UseShellExecute = false;
+		start.RedirectStandardInput = true;
+		Process service = Process.Start(start);
+		AppDomain.CurrentDomain.DomainUnload += delegate { if (!service.HasExited) service.Kill(); };
+		WaitFor(() => { try { new TcpClient("127.0.0.1", ControlPort).Close(); return true; } catch { return false; } });
 	}
 
 	public static string NewFolder(string pName)
@@ -71,5 +69,32 @@ static class TestEnv
 			System.Threading.Thread.Sleep(50);
 		}
 		return true;
+	}
+}
+
+/// <summary>
+/// The service's process for the tests: the test assembly started with the working folder.
+/// </summary>
+static class ServiceHost
+{
+	static void Main(string[] args)
+	{
+		UseFolder(args[0], "service.log");
+		// behind the licence check: the service's own start, as WinSyncServiceClass does it
+		new Replica.SyncService();
+		Console.In.ReadToEnd();
+		Environment.Exit(0);
+	}
+
+	public static void UseFolder(string pFolder, string pLog)
+	{
+		Settings settings = new Settings();
+		settings.WorkingFolder = pFolder;
+		Settings.SetInstance(settings);
+		log4net.Appender.FileAppender debugLog = new log4net.Appender.FileAppender();
+		debugLog.File = Path.Combine(pFolder, pLog);
+		debugLog.Layout = new log4net.Layout.PatternLayout("%date [%thread] %-5level %logger - %message%newline");
+		debugLog.ActivateOptions();
+		log4net.Config.BasicConfigurator.Configure(debugLog);
 	}
 }

@@ -93,7 +93,7 @@ namespace Replica
 				Label label = new Label();
 				label.Text = names[i];
 				label.SetBounds(3, 8 + i * 28, 60, 20);
-				boxes[i].Name = "Control" + names[i].Replace(" ", "");
+				boxes[i].Name = "textBox" + names[i].Replace(" ", "");
 				boxes[i].SetBounds(66, 5 + i * 28, 140, 20);
 				Controls.Add(label);
 				Controls.Add(boxes[i]);

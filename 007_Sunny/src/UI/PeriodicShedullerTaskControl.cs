@@ -14,7 +14,7 @@ namespace Sunny.UI.Editors
         public PeriodicShedullerTaskControl()
         {
             _Active.Text = "Active";
-            _Active.SetBounds(3, 3, 190, 18);
+            _Active.SetBounds(3, 0, 190, 18);
             Controls.Add(_Active);
             string[] names = { "From", "To", "Interval" };
             DateTimePicker[] pickers = { _From, _To, _Interval };
@@ -22,11 +22,11 @@ namespace Sunny.UI.Editors
             {
                 Label label = new Label();
                 label.Text = names[i];
-                label.SetBounds(3, 27 + i * 24, 60, 20);
+                label.SetBounds(3, 21 + i * 19, 60, 17);
                 pickers[i].Format = DateTimePickerFormat.Custom;
                 pickers[i].CustomFormat = "HH:mm";
                 pickers[i].ShowUpDown = true;
-                pickers[i].SetBounds(70, 24 + i * 24, 80, 20);
+                pickers[i].SetBounds(70, 18 + i * 19, 80, 20);
                 Controls.Add(label);
                 Controls.Add(pickers[i]);
             }

@@ -55,4 +55,14 @@ public class ControlsTests
 			Assert.True(console.ReadOnly);
 		}
 	}
+
+	[Fact]
+	public void TrayMessagePopsUpItsText()
+	{
+		UserNotification.Instance.Show(new NMTray("tray says hello", TraceMessageLevel.Info));
+		Application.DoEvents();
+		Form popup = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "TrayNotificationForm");
+		Assert.True(popup.Visible);
+		Assert.Equal("tray says hello", popup.Controls.OfType<RichTextBox>().Single().Text);
+	}
 }

@@ -122,6 +122,8 @@ public class SConfigTests
 		Assert.Equal("wizard_replica", original.OriginalAddress.Tag);
 		Assert.Equal("wizard", replica.OriginalAddress.Tag);
 		Assert.Equal("127.0.0.1:" + TestEnv.ListenerPort, replica.OriginalAddress.ServerIp + ":" + replica.OriginalAddress.ServerPort);
+		// the tool's own configuration, sent again by the next Save, holds the replica's tag too
+		Assert.NotNull(Configuration.Instance.GetProjectByTag("wizard_replica"));
 	}
 
 	[Fact]
@@ -134,6 +136,11 @@ public class SConfigTests
 			form.Controls.Add(editor);
 			form.Show();
 			editor.Project = project;
+			// typed text reaches the project while the focus is still in the box
+			Control path = Find<Control>(editor, "ControlPath");
+			path.Focus();
+			path.Text = "/data/typed";
+			Assert.Equal("/data/typed", project.Path);
 			Type(editor, "ControlTag", "edited");
 			Type(editor, "ControlPath", "/data/edited");
 			Type(editor, "textBoxServerIP", "localhost");

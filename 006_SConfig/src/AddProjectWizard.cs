@@ -27,12 +27,12 @@ namespace SConfig
             if (_Project == null) return;
             ControlTag.DataBindings.Clear();
             // Text changes reach _Project on each keystroke, not only when focus leaves.
-            ControlTag.DataBindings.Add("Text", _Project, "Tag");
             ControlTag.DataBindings.DefaultDataSourceUpdateMode = DataSourceUpdateMode.OnPropertyChanged;
+            ControlTag.DataBindings.Add("Text", _Project, "Tag");
             
             ControlPath.DataBindings.Clear();
-            ControlPath.DataBindings.Add("Text", _Project, "Path");
             ControlPath.DataBindings.DefaultDataSourceUpdateMode = DataSourceUpdateMode.OnPropertyChanged;
+            ControlPath.DataBindings.Add("Text", _Project, "Path");
 
             ControlExcludablePaths.DataSource = _Project.ExcludablePaths;
             ControlExcludablePaths.RootFolder = _Project.Path;

@@ -292,12 +292,12 @@ namespace SConfig
 			if (_Project == null) return;
 
 			ControlTag.DataBindings.Clear();
-			ControlTag.DataBindings.Add("Text", _Project, "Tag");
 			ControlTag.DataBindings.DefaultDataSourceUpdateMode = System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged;
+			ControlTag.DataBindings.Add("Text", _Project, "Tag");
 
 			ControlPath.DataBindings.Clear();
-			ControlPath.DataBindings.Add("Text", _Project, "Path");
 			ControlPath.DataBindings.DefaultDataSourceUpdateMode = System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged;
+			ControlPath.DataBindings.Add("Text", _Project, "Path");
 
 			ControlExcludablePaths.DataSource = _Project.ExcludablePaths;
 			ControlExcludablePaths.DataBindings.Clear();

@@ -74,6 +74,8 @@ public class SConfigTests
 		DirectoryProject project = Saved("wizard_original");
 		Assert.Equal(folder, project.Path);
 		Assert.Equal(new[] { "skip" }, project.ExcludablePaths.ToArray());
+		// the preselected choice switches the original's schedule off, as choosing Original does
+		Assert.False(project.Task.Active);
 	}
 
 	[Fact]

@@ -147,6 +147,9 @@ namespace SConfig
 
         private void wizardControl_BeforeFinish(object sender, EventArgs e)
         {
+            // The preselected Original never raises CheckedChanged, so its task is switched off here.
+            if (radioButtonOriginal.Checked)
+                _Project.Task.Active = false;
             if (!radioButtonLocalSync.Checked)
                 Configuration.Instance.ProjectCollection.Add(_Project);
             else

@@ -88,6 +88,12 @@ public class SunnyTests
 		// a slot before the window start moves to today's start
 		task.FromTime = task.ToTime = TimeSpan.FromDays(1) - TimeSpan.FromTicks(1);
 		Assert.Equal(DateTime.Today + task.FromTime, task.NextTime);
+
+		// a slot on a later day before the window start moves to that day's start, not back to today's
+		task.FromTime = TimeSpan.FromHours(3);
+		task.LastTime = DateTime.Now;
+		task.Interval = DateTime.Today.AddDays(1).AddHours(1) - task.LastTime;
+		Assert.Equal(DateTime.Today.AddDays(1).AddHours(3), task.NextTime);
 	}
 
 	[Fact]

@@ -152,9 +152,9 @@ namespace Sunny
                 // A slot past the window end moves to tomorrow's FromTime.
                 dt = (dt.TimeOfDay > _ToTime) ?
                         dtNow.Date.AddDays(1) + _FromTime : dt;
-                // A slot before the window start moves to today's FromTime. A time moved to
+                // A slot before the window start moves to FromTime of the slot's own day. A time moved to
                 // tomorrow by the step above is equal to FromTime, so this step leaves it alone.
-                dt = (dt.TimeOfDay < _FromTime) ? dtNow.Date + _FromTime : dt;
+                dt = (dt.TimeOfDay < _FromTime) ? dt.Date + _FromTime : dt;
                 return dt;
             }
         }

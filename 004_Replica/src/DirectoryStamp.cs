@@ -9,6 +9,10 @@ namespace Replica
 	{
 		public SortedList DirectoryTable;
 		public Hashtable FileTable;
+		/// <summary>
+		/// Типы, из которых состоит слепок: только они принимаются по сети
+		/// </summary>
+		public static readonly Type[] StampTypes = { typeof(DirectoryStamp), typeof(SortedList), new SortedList().Keys.GetType(), new SortedList().Values.GetType(), typeof(Hashtable), typeof(PathComparer), typeof(Sunny.FileInstanceInfo), typeof(System.IO.FileAttributes) };
 
 		#region Methodes
 		public int TotalCount

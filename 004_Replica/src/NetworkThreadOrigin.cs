@@ -21,6 +21,7 @@ namespace Replica
 			TcpClient CommandSocket = ((SyncOriginMessage)_Object).CommandSocket;
 			DirectoryProject Project = null;
 			BinaryFormatter Cerealizier = new BinaryFormatter();
+			Cerealizier.Binder = new TypeListBinder(DirectoryStamp.StampTypes);
 			try
 			{
 				NetworkStream CommandStream = CommandSocket.GetStream();

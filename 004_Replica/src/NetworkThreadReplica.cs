@@ -130,6 +130,7 @@ namespace Replica
 		
 			IDictionary<String, String> dict = new Dictionary<String, String>();
 			BinaryFormatter Cerealizier = new BinaryFormatter();
+			Cerealizier.Binder = new TypeListBinder(DirectoryStamp.StampTypes);
 			DirectoryStamp OriginalStamp = null;
 		
 			Network.Write("STMG", false, CommandStream);

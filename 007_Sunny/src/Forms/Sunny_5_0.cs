@@ -767,6 +767,7 @@ namespace Sunny
         {
             _Container = pStream;
             _Formatter = new BinaryFormatter();
+            _Formatter.Binder = new TypeListBinder(typeof(FileInstanceInfo), typeof(FileAttributes));
         }
 
         public FileInstanceInfo ReadInfo()

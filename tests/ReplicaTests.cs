@@ -110,6 +110,7 @@ public class ReplicaTests
 		Assert.Contains(Path.Combine(dst, "olddir"), deleted);
 		Assert.Contains(Path.Combine(dst, "a.txt"), text.Substring(text.IndexOf("Replaced:")));
 		Assert.DoesNotContain("skip", text);
+		Assert.Null(client.GetProtocol("../Protocol/pair_replica", 0));
 
 		// unchanged: nothing to fetch; then one changed file is replaced and the protocol rolls
 		log.Messages.Clear();
@@ -133,6 +134,9 @@ public class ReplicaTests
 		TestEnv.Console().Sync("lost_replica");
 		Assert.Contains("the original has no project with this tag", log.WaitFor("lost_replica: synchronization failed"));
 
+		// a peer that hangs up in the middle of a command does not hold the origin's worker either
+		using (TcpClient peer = new TcpClient("127.0.0.1", TestEnv.ListenerPort))
+			peer.GetStream().Write(Encoding.ASCII.GetBytes("US"), 0, 2);
 		// the origin's only worker is free again: a good pair still syncs
 		string[] good = AddLocalPair("after");
 		Write(good[0], "f.txt", "f");

@@ -41,6 +41,8 @@ namespace Replica
 		{
 			try 
 			{
+				if (Tag.IndexOfAny(new char[] { '/', '\\' }) != -1) // протокол читается только из папки Protocol
+					return null;
 				string fn = SingletonBase<Settings>.Instance.WorkingFolder + "/Protocol/" + Tag + "." + revision.ToString();
 				FileInfo fi = new FileInfo(fn);
 				FileStream fs = new FileStream(fn, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);

@@ -63,6 +63,13 @@ namespace Replica
 						case Token.GET_ADDITION:
 							Scanner.Next(); // конец строки, за ним слепок запрошенных файлов
 							DirectoryStamp Request = (DirectoryStamp)Cerealizier.Deserialize(CommandStream);
+							foreach (string Key in Request.FileTable.Keys) // отдаются только файлы из директории проекта
+								Quit |= Path.IsPathRooted(Key) || Array.IndexOf(Key.Split('\\', '/'), "..") != -1;
+							if (Quit)
+							{
+								Network.Write("0#Path outside the project", true, CommandStream);
+								break;
+							}
 							Network.Write("1 Files follow", true, CommandStream);
 							FileContainerWriter Container = new FileContainerWriter(CommandStream);
 							foreach (DictionaryEntry Entry in Request.FileTable)

@@ -20,6 +20,7 @@ namespace Replica
 		protected override void WorkingProc()
 		{
 			IDictionary<string, string> dict = new Dictionary<string, string>();
+			TcpClient CommandSocket = null;
 			
 			Project = Configuration.Instance.GetProjectByTag(((SyncMessage) _Object).Tag) as DirectoryProject;
 			try
@@ -45,7 +46,7 @@ namespace Replica
 			Configuration.Instance.NotificationConfig.StartSynchronization.Send(dict);
 
 			Project.ProgressInfo.Reset();
-			TcpClient CommandSocket = new TcpClient();
+			CommandSocket = new TcpClient();
 
 			CL_Connect(CommandSocket);
 			NetworkStream CommandStream = CommandSocket.GetStream();
@@ -72,6 +73,7 @@ namespace Replica
 			}
 			finally
 			{
+			if (CommandSocket != null) CommandSocket.Close();
 			Project.SyncState = ProcState.Idle;				
 			Project.WaitState.ReleaseMutex();
 			_log.Debug("Sync освободили мьютекс " + Project.Tag + ".WaitState");

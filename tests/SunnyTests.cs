@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using Sunny;
 using Sunny.MQ;
 using Sunny.TinyRPC;
@@ -63,10 +67,20 @@ public class SunnyTests
 		repeated.Action = () => periodic++;
 		Sheduller.Instance.Add(single);
 		Sheduller.Instance.Add(repeated);
+		// a task whose time has passed runs at once, and so does one due at the same time as another
+		int late = 0;
+		foreach (int ms in new[] { -1000, 300 })
+		{
+			RunOnceShedullerTask due = new RunOnceShedullerTask();
+			due.NextTime = ms < 0 ? DateTime.Now.AddMilliseconds(ms) : single.NextTime;
+			due.Action = () => late++;
+			Sheduller.Instance.Add(due);
+		}
 		try
 		{
 			Assert.True(TestEnv.WaitFor(() => periodic >= 3, 10));
 			Assert.Equal(1, once);
+			Assert.Equal(2, late);
 		}
 		finally
 		{

@@ -64,7 +64,8 @@ namespace Sunny
             Next = GetNextTask();
             if (Next == null) return;
 
-            _timer.Change((long)(Next.NextTime - DateTime.Now).TotalMilliseconds, -1L);
+            // задание, время которого уже прошло, запускается сразу
+            _timer.Change(Math.Max(0L, (long)(Next.NextTime - DateTime.Now).TotalMilliseconds), -1L);
         }
         /// <summary>
         /// Возвращает следующее задание из списка
@@ -113,8 +114,9 @@ namespace Sunny
                 Next = GetNextTask();
                 if (Next == null) return;
                 TimeSpan tr = Next.NextTime - DateTime.Now;
+                if (tr < TimeSpan.Zero) tr = TimeSpan.Zero; // время уже прошло: запуск сразу
                 _log.Info(label + " -> " + Next.Label + " " + DateTime.Now.TimeOfDay + " " + Next.LastTime.TimeOfDay + " " + Next.NextTime.TimeOfDay + " " + tr);
-                _timer.Change(tr, tr);
+                _timer.Change(tr, TimeSpan.FromMilliseconds(-1));
             }
         }
     }

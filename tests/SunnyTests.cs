@@ -125,6 +125,12 @@ public class SunnyTests
 			Assert.Equal("Hello, Anna!", Localization.Instance.MacroLocalize("Hello", new Dictionary<string, string> { { "Name", "Anna" } }));
 			Localization.Instance.Culture = "ru";
 			Assert.Equal("Привет, {Name}!", Localization.Instance["Hello"]);
+
+			// a control's texts, its children's too, fill the storage when that is allowed
+			Panel panel = new Panel();
+			panel.Controls.Add(new Button { Name = "buttonGo", Text = "Поехали" });
+			Localization.Instance.LocalizeControl(panel, true);
+			Assert.Equal("Поехали", Localization.Instance["buttonGo"]);
 		}
 		finally
 		{

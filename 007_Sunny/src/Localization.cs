@@ -93,7 +93,7 @@ namespace Sunny
                 if (pControl.Controls != null)
                 {
                     foreach (Control vControl in pControl.Controls)
-                        LocalizeControl(vControl);
+                        LocalizeControl(vControl, AllowModifyStorage);
                 }
                 vText = this[pControl.Name];
                 if (Storage.ContainsKey(pControl.Name))

@@ -172,6 +172,39 @@ public class SunnyTests
 		MemoryStream body = new MemoryStream();
 		reader.ReadBody(body);
 		Assert.Equal("content of a", System.Text.Encoding.UTF8.GetString(body.ToArray()));
+
+		// a container cut short ends the read instead of waiting for the rest forever
+		FileContainerReader cut = new FileContainerReader(new MemoryStream(container.ToArray(), 0, (int)container.Length - 4));
+		cut.ReadInfo();
+		cut.ReadInfo();
+		Exception error = null;
+		Thread read = new Thread(() => { try { cut.ReadBody(new MemoryStream()); } catch (Exception e) { error = e; } });
+		read.IsBackground = true;
+		read.Start();
+		Assert.True(read.Join(5000));
+		Assert.IsType<EndOfStreamException>(error);
+	}
+
+	[Fact]
+	public void NetworkReadTakesTheWholeMessage()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		using (TcpClient writer = new TcpClient("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port))
+		using (TcpClient reader = listener.AcceptTcpClient())
+		{
+			string text = "0#" + new string('x', 3000);
+			Network.Write(text, true, writer.GetStream());
+			Assert.Equal(text + "\r\n", Network.Read(reader.GetStream()));
+
+			// a message that arrives in two parts
+			byte[] bytes = Encoding.ASCII.GetBytes("1 Stamp follows\r\n");
+			writer.GetStream().Write(BitConverter.GetBytes(bytes.Length), 0, 4);
+			writer.GetStream().Write(bytes, 0, 5);
+			new Thread(() => { Thread.Sleep(300); writer.GetStream().Write(bytes, 5, bytes.Length - 5); }).Start();
+			Assert.Equal("1 Stamp follows\r\n", Network.Read(reader.GetStream()));
+		}
+		listener.Stop();
 	}
 
 	public class EchoSite

@@ -257,16 +257,15 @@ namespace Sunny
 
             if (Stream.CanRead)
             {
-                byte[] responseData = new byte[1024];
-                byte[] messageLengthBuffer = new byte[4];
+                // BinaryReader waits for all the bytes asked for, whatever parts they come in
+                BinaryReader Reader = new BinaryReader(Stream);
 
                 // Read the length of the message that we are receiving
-                Stream.Read(messageLengthBuffer, 0, 4);
-                int messageLength = BitConverter.ToInt32(messageLengthBuffer, 0);
+                int messageLength = Reader.ReadInt32();
 
                 // Read our message
-                int bytes = Stream.Read(responseData, 0, messageLength);
-                ReturnValue = Encoding.ASCII.GetString(responseData, 0, bytes);
+                byte[] responseData = Reader.ReadBytes(messageLength);
+                ReturnValue = Encoding.ASCII.GetString(responseData);
 
                 _log.Debug("READ: " + ReturnValue);
             }
@@ -780,15 +779,15 @@ namespace Sunny
             const int BLOCK_SIZE = 1024 * 1024;
             byte[] buf = new byte[BLOCK_SIZE];
             Int64 SizeLeftToRead;
-            byte[] intBuffer = new byte[8];
             int BlockSize = 0;
 
-            _Container.Read(intBuffer, 0, 8);
-            SizeLeftToRead = BitConverter.ToInt64(intBuffer, 0);
+            // BinaryReader waits for all 8 bytes of the size, whatever parts they come in
+            SizeLeftToRead = new BinaryReader(_Container).ReadInt64();
 
             while (SizeLeftToRead > 0)
             {
                 BlockSize = _Container.Read(buf, 0, (int)(SizeLeftToRead < buf.Length ? SizeLeftToRead : buf.Length));
+                if (BlockSize == 0) throw new EndOfStreamException(); // контейнер кончился раньше заявленного размера
                 pStream.Write(buf, 0, BlockSize);
                 SizeLeftToRead -= BlockSize;
             }

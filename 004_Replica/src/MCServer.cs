@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using log4net;
 using Sunny;
 using Sunny.MQ;
 using Sunny.TinyRPC;
+using Sunny.TraceNotification;
 using Replica;
 using System.IO;
 
@@ -14,6 +16,20 @@ namespace Replica
 		#region RPC Functions
 		public MCServer()
 		{
+		}
+
+		/// <summary>
+		/// Типы, которые принимают вызовы консоли: конфигурация и все, из чего она состоит
+		/// </summary>
+		public static Type[] TypeList
+		{
+			get
+			{
+				return new Type[] { typeof(Configuration), typeof(FixBindingList<DirectoryProject>), typeof(List<DirectoryProject>), typeof(DirectoryProject),
+					typeof(FixBindingList<string>), typeof(List<string>), typeof(OriginalAddress), typeof(PeriodicShedullerTask), typeof(NotificationConfig),
+					typeof(Notification), typeof(FixBindingList<CheckedDelivery>), typeof(List<CheckedDelivery>), typeof(CheckedDelivery),
+					typeof(NMLogBox), typeof(NMTray), typeof(NMMail), typeof(TraceMessageLevel) };
+			}
 		}
 
 		public void Sync(string Tag)

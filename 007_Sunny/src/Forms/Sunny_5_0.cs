@@ -336,6 +336,7 @@ namespace Sunny.TinyRPC
                     _log.Warn("Ошибка связи", se);
                     if (se.ErrorCode == 10054)
                         if (OnConnectionLost != null) OnConnectionLost();
+                    throw ex;
                 }
                 else
                 {
@@ -509,6 +510,12 @@ namespace Sunny.TinyRPC
             try
             {
                 _log.Debug("Запуск RemoteClientThread " + Site.ToString());
+                // принимаются только вызовы и типы, которые сайт перечислил в своем TypeList
+                System.Reflection.PropertyInfo SiteTypes = Site.GetType().GetProperty("TypeList", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
+                List<Type> Allowed = new List<Type>(SiteTypes == null ? new Type[0] : (Type[])SiteTypes.GetValue(null, null));
+                Allowed.Add(typeof(MethodCallDescriptor));
+                Allowed.Add(Type.GetType("System.UnitySerializationHolder")); // так передается Type в MethodCallDescriptor
+                formatter.Binder = new TypeListBinder(Allowed.ToArray());
                 while (true)
                 {
                     Input = formatter.Deserialize(Connection.GetStream()) as MethodCallDescriptor;
@@ -525,6 +532,7 @@ namespace Sunny.TinyRPC
                 else
                     _log.Error("Произошла ошибка", ex);
                 _log.Warn("Выполняется завершение потока и уничтожение сайта");
+                Connection.Close();
                 IDisposable disposable = Site as IDisposable;
                 if (disposable != null) disposable.Dispose();
             }
@@ -929,12 +937,11 @@ namespace Sunny.TraceNotification
         public Logger(LogGetterClient pLogGetter, OnGetMessageDelegate pOnGetMessage)
         {
             _LogGetter = pLogGetter;
+            OnGetMessage = pOnGetMessage;
 
             _Thread = new Thread(Proc);
             _Thread.IsBackground = true;
             _Thread.Start();
-
-            OnGetMessage = pOnGetMessage;
         }
 
         void Proc()

@@ -50,7 +50,7 @@ namespace Sunny.TinyRPC
                     {
                         vInstance = bf.Deserialize(inStream.GetStream()) as string;
                     }
-                    catch (SerializationException ex)
+                    catch (Exception ex) // недопустимый тип, обрыв связи: отклоняется только этот клиент
                     {
                         _log.Warn("Отклонен запрос с недопустимым типом данных", ex);
                         inStream.Close();

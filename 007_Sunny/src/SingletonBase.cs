@@ -143,10 +143,11 @@ namespace Sunny
         {
             // Instance is read before the file is truncated: a never loaded instance is loaded from it
             T instance = Instance;
-            FileStream stream = new FileStream(FileName, FileMode.Create);
-            XmlSerializer xs = new XmlSerializer(typeof(T), TypeList);
-            xs.Serialize(stream, instance);
-            stream.Close();
+            using (FileStream stream = new FileStream(FileName, FileMode.Create))
+            {
+                XmlSerializer xs = new XmlSerializer(typeof(T), TypeList);
+                xs.Serialize(stream, instance);
+            }
         }
         /// <summary>
         /// Сериализовать текущее текущий экземпляр

@@ -151,6 +151,7 @@ namespace Sunny
         public void RequestStop()
         {
             _shouldStop = true;
+            _DoWork.Release(); // будит поток, ждущий работы
         }
 
         private void MainProcBase()
@@ -158,6 +159,7 @@ namespace Sunny
             while (!_shouldStop)
             {
                 _DoWork.WaitOne();
+                if (_shouldStop) break;
                 try
                 {
                     WorkingProc();

@@ -140,7 +140,9 @@ namespace Sunny.Forms
 
         private void TrayNotificationForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Closing only hides the form, so the same instance can be shown again.
+            // Closing by the user only hides the form, so the same instance can be shown again;
+            // application exit and Windows shutdown close it.
+            if (e.CloseReason != CloseReason.UserClosing) return;
             e.Cancel = true;
             this.Hide();
         }
@@ -149,8 +151,8 @@ namespace Sunny.Forms
         {
             // Places the popup at the bottom-right of the primary screen's working area, which
             // excludes the taskbar.
-            int l_x = Screen.PrimaryScreen.WorkingArea.Width;
-            int l_y = Screen.PrimaryScreen.WorkingArea.Height;
+            int l_x = Screen.PrimaryScreen.WorkingArea.Right;
+            int l_y = Screen.PrimaryScreen.WorkingArea.Bottom;
 
             this.Left = l_x - this.Width;
             this.Top = l_y - this.Height;

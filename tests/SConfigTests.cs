@@ -38,16 +38,23 @@ public class SConfigTests
 		return TestEnv.WaitFor(() => { Application.DoEvents(); return pCondition(); });
 	}
 
-	/// <summary>The wizard as Form1 opens it: with the service's configuration taken first.</summary>
-	static AddProjectWizard OpenWizard(string pType)
+	/// <summary>The wizard as Form1 opens it: with the service's configuration taken first; the
+	/// user clicks the types in turn, the last one stays.</summary>
+	static AddProjectWizard OpenWizard(params string[] pTypes)
 	{
 		MCClient client = TestEnv.Console();
 		Configuration.SetInstance(client.GetConfiguration());
 		AddProjectWizard wizard = new AddProjectWizard();
 		wizard.Show(null, client);
-		Find<RadioButton>(wizard, pType).Checked = true;
+		foreach (string type in pTypes)
+			Find<RadioButton>(wizard, type).Checked = true;
 		Press(wizard, "buttonNext");
 		return wizard;
+	}
+
+	static void AssertPage(AddProjectWizard pWizard, string pPage)
+	{
+		Assert.Equal(pPage, Find<Sunny.UI.Wizard.WizardControl>(pWizard, "wizardControl").SelectedTab.Name);
 	}
 
 	static DirectoryProject Saved(string pTag)
@@ -60,9 +67,10 @@ public class SConfigTests
 	public void WizardCreatesAnOriginal()
 	{
 		string folder = TestEnv.NewFolder("wizard-original");
-		AddProjectWizard wizard = OpenWizard("radioButtonOriginal");
+		AddProjectWizard wizard = OpenWizard("radioButtonLocalSync", "radioButtonOriginal");
 		Type(wizard, "ControlTag", "wizard_original");
 		Press(wizard, "buttonNext");
+		AssertPage(wizard, "PageSpecifyFolder");
 		Type(wizard, "ControlPath", folder);
 		Press(wizard, "buttonNext");
 		Find<DirectoryPathCollectionComponent>(wizard, "ControlExcludablePaths").DataSource.Add("skip");
@@ -81,9 +89,10 @@ public class SConfigTests
 	[Fact]
 	public void WizardCreatesAReplicaWithItsOriginalAddress()
 	{
-		AddProjectWizard wizard = OpenWizard("radioButtonReplica");
+		AddProjectWizard wizard = OpenWizard("radioButtonLocalSync", "radioButtonOriginal", "radioButtonReplica");
 		Type(wizard, "ControlTag", "wizard_far");
 		Press(wizard, "buttonNext");
+		AssertPage(wizard, "PageSpecifyFolder");
 		Type(wizard, "ControlPath", TestEnv.NewFolder("wizard-replica"));
 		Press(wizard, "buttonNext");
 		Press(wizard, "buttonNext");
@@ -98,13 +107,15 @@ public class SConfigTests
 
 		OriginalAddress address = Saved("wizard_far").OriginalAddress;
 		Assert.Equal(new object[] { "localhost", 7100, "far" }, new object[] { address.ServerIp, address.ServerPort, address.Tag });
+		// Original clicked on the way switched the schedule off; the replica has it back on
+		Assert.True(Saved("wizard_far").Task.Active);
 	}
 
 	[Fact]
 	public void WizardCreatesALocalPair()
 	{
 		string source = TestEnv.NewFolder("wizard-src"), destination = TestEnv.NewFolder("wizard-dst");
-		AddProjectWizard wizard = OpenWizard("radioButtonLocalSync");
+		AddProjectWizard wizard = OpenWizard("radioButtonReplica", "radioButtonOriginal", "radioButtonLocalSync");
 		Type(wizard, "ControlTag", "wizard");
 		Press(wizard, "buttonNext");
 		Type(wizard, "ControlSourcePath", source);
@@ -120,6 +131,7 @@ public class SConfigTests
 		Assert.False(original.Active);
 		Assert.Equal(source, original.Path);
 		Assert.Equal(destination, replica.Path);
+		Assert.True(replica.Task.Active);
 		Assert.Equal(new[] { "skip" }, original.ExcludablePaths.ToArray());
 		Assert.Equal("wizard_replica", original.OriginalAddress.Tag);
 		Assert.Equal("wizard", replica.OriginalAddress.Tag);

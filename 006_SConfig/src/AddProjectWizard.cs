@@ -96,8 +96,14 @@ namespace SConfig
         private void radioButtonReplica_CheckedChanged(object sender, EventArgs e)
         {
             // The choice of type rewires page order. Only the branch for the newly checked button
-            // runs, so each handler sets every Next link its path relies on.
-            if (radioButtonReplica.Checked) PageExcludePaths.Next = PageOriginalAddress;
+            // runs, so each handler sets every Next link its path relies on, and the replica's
+            // auto-sync task is switched back on after Original turned it off.
+            if (radioButtonReplica.Checked)
+            {
+                PageSpecifyTag.Next = PageSpecifyFolder;
+                PageExcludePaths.Next = PageOriginalAddress;
+                _Project.Task.Active = true;
+            }
         
         }
 
@@ -107,6 +113,7 @@ namespace SConfig
             {
                 // An original skips the address and schedule pages, and its auto-sync task is
                 // switched off.
+                PageSpecifyTag.Next = PageSpecifyFolder;
                 PageExcludePaths.Next = PageFinish;
                 _Project.Task.Active = false;
             } 
@@ -138,9 +145,10 @@ namespace SConfig
             if (radioButtonLocalSync.Checked)
             {
                 // Local sync takes source and destination pages in place of the single folder
-                // page, then goes on to scheduling.
+                // page, then goes on to scheduling; the replica's task is on.
                 PageSpecifyTag.Next = PageSource;
                 PageExcludePaths.Next = PageTask;
+                _Project.Task.Active = true;
             }
             
         }

@@ -10,9 +10,9 @@ namespace WinSyncService {
 	public class WinSyncServiceInstaller : System.Configuration.Install.Installer {
 		public WinSyncServiceInstaller() {
 			// The event source must be registered at install time, because creating a source needs
-			// rights the running service may not have.
+			// rights the running service may not have. It is the source WinSyncServiceClass writes to.
 			EventLogInstaller installer1 = new EventLogInstaller();
-			installer1.Source = "DrametiaSyncService";
+			installer1.Source = "SyncService";
 			installer1.Log = "Application";
 
 			// Create an instance of a ServiceProcessInstaller.
@@ -27,8 +27,7 @@ namespace WinSyncService {
 			// Set the service start mode
 			ServiceInstaller.StartType = ServiceStartMode.Automatic;
 
-			// ServiceName must stay equal to the event log source above, and install and uninstall
-			// both look the service up by it.
+			// Install and uninstall both look the service up by ServiceName.
 			ServiceInstaller.ServiceName = "DrametiaSyncService";
 			ServiceInstaller.DisplayName = "Drametia SyncService";
 			// Add installers to collection.
